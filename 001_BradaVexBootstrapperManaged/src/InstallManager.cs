@@ -518,7 +518,7 @@ namespace BradaVex.Bootstrapper.Managed
         {
             switch (Model.GetCurrentFlow())
             {
-                case FlowEnum.Install:
+                case FlowEnum.StartInstallation:
                     Logger.LogInfoFormat("Starting install flow.");
                     Install();
                     break;
