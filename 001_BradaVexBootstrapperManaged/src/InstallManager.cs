@@ -519,6 +519,7 @@ namespace BradaVex.Bootstrapper.Managed
             switch (Model.GetCurrentFlow())
             {
                 case FlowEnum.StartInstallation:
+                case FlowEnum.ContinueInstallation:
                     Logger.LogInfoFormat("Starting install flow.");
                     Install();
                     break;
@@ -594,36 +595,55 @@ namespace BradaVex.Bootstrapper.Managed
        
 
         public void RepairWorker()
-        {            
-            if (!IsInitialized)
+        {
+            try
             {
-                var errMsg2 = "Install manager was not initialized properly.";
-                Logger.LogErrorFormat(errMsg2);
-                throw new Exception(errMsg2);
+                if (!IsInitialized)
+                {
+                    var errMsg2 = "Install manager was not initialized properly.";
+                    Logger.LogErrorFormat(errMsg2);
+                    throw new Exception(errMsg2);
+                }
+
+                if (!IsInstalled)
+                {
+                    const string errMsg3 = "Product is not installed.";
+                    Logger.LogErrorFormat(errMsg3);
+                    throw new Exception(errMsg3);
+                }
+
+                RebootRequired = false;
+                Model.InstallationSucceeded = false;
+                Model.IsRetryAllowed = false;
+                if (!CanRepair())
+                {
+                    Model.ErrorMessage = "Can't repair.";
+                    Logger.LogErrorFormat(Model.ErrorMessage);
+                }
+                else
+                {
+                    Model.Status = new ProcessStatus
+                    {
+                        OverallAction = string.Format("Repairing {0}", ProductName),
+                        OverallProgress = 85,
+                        ComponentAction = "",
+                        ComponentProgress = 0,
+                        IsComponentIndeterminate = true
+                    };
+
+                    RepairProduct();
+
+                    Model.InstallationSucceeded = true;
+                    Model.ErrorMessage = "";
+                }
+            }
+            catch (Exception ex)
+            {
+                ReportMsiFailure(ex);
             }
 
-            if (!IsInstalled)
-            {
-                const string errMsg3 = "Product is not installed.";
-                Logger.LogErrorFormat(errMsg3);
-                throw new Exception(errMsg3);
-            }
-
-            if (!CanRepair())
-            {
-                Model.ErrorMessage = "Can't repair.";
-                Logger.LogErrorFormat(Model.ErrorMessage);
-            }
-            else
-            {
-                Model.ErrorMessage = "Repair is not implemented yet.";
-            }
-
-            Model.InstallationSucceeded = false;
-            Model.IsRebootRequired = false;
-            Model.IsRetryAllowed = false;
+            Model.IsRebootRequired = RebootRequired;
             Model.InstallationCompleted = true;
-
         }
 
         public void UninstallWorker()
@@ -710,11 +730,26 @@ namespace BradaVex.Bootstrapper.Managed
                 Model.InstallationSucceeded = true;
                 Model.ErrorMessage = "";
             }
-            catch (InstallerException ex)
+            catch (Exception ex)
             {
-                Model.InstallationSucceeded = false;
-                Model.ExitCode = ex.ErrorCode;
-                if (ex.ErrorCode == 1618) // ERROR_INSTALL_ALREADY_RUNNING
+                ReportMsiFailure(ex);
+            }
+
+            Model.IsRebootRequired = RebootRequired;
+            Model.InstallationCompleted = true;
+        }
+
+        /// <summary>
+        /// Sets the model's failure for an uninstall or a repair that threw.
+        /// </summary>
+        private void ReportMsiFailure(Exception exception)
+        {
+            Model.InstallationSucceeded = false;
+            var installerException = exception as InstallerException;
+            if (installerException != null)
+            {
+                Model.ExitCode = installerException.ErrorCode;
+                if (installerException.ErrorCode == 1618) // ERROR_INSTALL_ALREADY_RUNNING
                 {
                     Model.ErrorMessage = string.Format(Properties.Resources.ErrMsgMsiOtherInstallationInProgress,
                         ProductName);
@@ -722,23 +757,18 @@ namespace BradaVex.Bootstrapper.Managed
                 }
                 else
                 {
-                    Model.ErrorMessage = string.Format(Properties.Resources.ErrMsgMsiFailed, ProductName, ex.ErrorCode);
+                    Model.ErrorMessage = string.Format(Properties.Resources.ErrMsgMsiFailed, ProductName, installerException.ErrorCode);
                 }
             }
-            catch (CancelledException)
+            else if (exception is CancelledException)
             {
-                Model.InstallationSucceeded = false;
                 Model.ErrorMessage = string.Format(Properties.Resources.ErrMsgUserCancelled, ProductName);
             }
-            catch (Exception ex)
+            else
             {
-                Logger.LogErrorFormat(ex.ToString());
-                Model.InstallationSucceeded = false;
+                Logger.LogErrorFormat(exception.ToString());
                 Model.ErrorMessage = string.Format(Properties.Resources.ErrMsgGeneralFailure, ProductName);
             }
-
-            Model.IsRebootRequired = RebootRequired;
-            Model.InstallationCompleted = true;
         }
 
         public async void InstallWorker()
@@ -1141,9 +1171,25 @@ namespace BradaVex.Bootstrapper.Managed
 
         private void UninstallProduct()
         {
+            RunProductAction("Uninstalling {0}", () => Installer.ConfigureProduct(ProductCode, 0, InstallState.Absent,
+                string.Format("REBOOT=\"ReallySuppress\" REMOVE=ALL REMOVEUSERSETTINGS={0}", Model.ShouldRemoveUserSettings ? "1" : "0")));
+        }
+
+        private void RepairProduct()
+        {
+            var source = File.Exists(InstalledMsiFilePath) ? InstalledMsiFilePath : MsiFilePath;
+            RunProductAction("Repairing {0}", () => Installer.InstallProduct(source, "REBOOT=\"ReallySuppress\" " + ReinstallParams));
+        }
+
+        /// <summary>
+        /// Runs a Windows Installer call on the product with the external UI handler, which reports
+        /// progress and cancels.
+        /// </summary>
+        private void RunProductAction(string logFormat, Action installerCall)
+        {
             try
             {
-                Logger.LogInfoFormat("Uninstalling {0}", ProductName);
+                Logger.LogInfoFormat(logFormat, ProductName);
                 progressPercentageShift = 0;
                 cancelRequested = false;
                 ticksPerData = 0;
@@ -1173,10 +1219,7 @@ namespace BradaVex.Bootstrapper.Managed
                     InstallLogModes.ExtraDebug |
                     InstallLogModes.LogOnlyOnError);
 
-                string purlAction;
-                purlAction = string.Format("REBOOT=\"ReallySuppress\" REMOVE=ALL REMOVEUSERSETTINGS={0}", Model.ShouldRemoveUserSettings ? "1" : "0");
-
-                Installer.ConfigureProduct(ProductCode, 0, InstallState.Absent, purlAction);
+                installerCall();
             }
             catch (InstallCanceledException)
             {

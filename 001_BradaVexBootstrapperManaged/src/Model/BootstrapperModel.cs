@@ -202,6 +202,7 @@ namespace BradaVex.Bootstrapper.Managed.Model
 
         public void Cancel()
         {
+            this.installManager.Cancel();
         }
 
         [DefaultValue(true)]
