@@ -1861,7 +1861,7 @@ namespace BradaVex.Bootstrapper.Managed
        public void InstallKDiff()
         {           
             Logger.LogInfoFormat("Installing KDiff");
-            var returnCode = _processService.RunProcess(KDiffFileName);
+            var returnCode = _processService.RunProcess(KDiffFilePath);
             switch (returnCode)
             {
                 case 0:                
