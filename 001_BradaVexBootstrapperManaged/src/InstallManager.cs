@@ -559,7 +559,7 @@ namespace BradaVex.Bootstrapper.Managed
                 throw new Exception(exceptionMessage);
             }
 
-            workerThread = new Thread(InstallWorker);
+            workerThread = new Thread(() => InstallWorker().Wait());
             workerThread.Start();
         }
 
@@ -771,7 +771,7 @@ namespace BradaVex.Bootstrapper.Managed
             }
         }
 
-        public async void InstallWorker()
+        public async Task InstallWorker()
         {
             try
             {
@@ -1645,7 +1645,7 @@ namespace BradaVex.Bootstrapper.Managed
             bool free = false;
             try
             {
-                mutex = Mutex.OpenExisting("Global\\_MSIExecute", System.Security.AccessControl.MutexRights.Synchronize);
+                mutex = Mutex.OpenExisting("Global\\_MSIExecute", System.Security.AccessControl.MutexRights.Synchronize | System.Security.AccessControl.MutexRights.Modify);
                 free = mutex.WaitOne(maxWaitTime, false);
             }
             catch (WaitHandleCannotBeOpenedException)
@@ -1895,7 +1895,7 @@ namespace BradaVex.Bootstrapper.Managed
             const char delimiter = ';';
             var antLocation = string.Format(@"{0}\bin", _salesforceMigrationToolInstallationPath);
             Environment.SetEnvironmentVariable(AntHomeEnvironmentVariable, _salesforceMigrationToolInstallationPath, EnvironmentVariableTarget.Machine);
-            var path = Environment.GetEnvironmentVariable(PathEnvironmentVariable);
+            var path = Environment.GetEnvironmentVariable(PathEnvironmentVariable, EnvironmentVariableTarget.Machine);
             if (path.EndsWith(delimiter.ToString()))
             {
                 path = path.Remove(path.Length - 1);
@@ -2016,9 +2016,11 @@ namespace BradaVex.Bootstrapper.Managed
             {
                 _downloadDescription = downloadDescription;
                 _overalAction = "Downloading prerequisites";
-                var client = new WebClient();
-                client.DownloadProgressChanged += ProgressChanged;
-                await client.DownloadFileTaskAsync(new Uri(url), filepath);
+                using (var client = new WebClient())
+                {
+                    client.DownloadProgressChanged += ProgressChanged;
+                    await client.DownloadFileTaskAsync(new Uri(url), filepath);
+                }
             }
             catch(Exception ex)
             {

@@ -55,9 +55,9 @@ namespace BradaVex.Bootstrapper.Managed
         public const string RegistryKeyDesktopShortcut = "DesktopShortcut";
 
         /// <summary>
-        /// {0} is the MSI path and {1} the shortcut value, which is written inside quotes.
+        /// {0} is the MSI path and {1} the shortcut value, each written inside quotes.
         /// </summary>
-        public const string ExecuteUpdateCommandFormat = "msiexec /quiet /i {0} INSTALL=ALL CREATEDESKTOPSHORTCUT=\"{1}\"";
+        public const string ExecuteUpdateCommandFormat = "msiexec /quiet /i \"{0}\" INSTALL=ALL CREATEDESKTOPSHORTCUT=\"{1}\"";
 
         /// <summary>
         /// The key ends with BootstrapperGuid, braces included.

@@ -15,13 +15,13 @@ namespace BradaVex.Bootstrapper.Managed.Model
         {
             try
             {
-                // _dictionary is static, so only the first Init in a process loads a list; later
-                // filenames are ignored.
+                // _dictionary is static, so only the first Init in a process that reads its list
+                // whole loads one; later filenames are ignored.
                 if (_dictionary != null)
                 {
                     return;
                 }
-                _dictionary = new Dictionary<string, string>();
+                var dictionary = new Dictionary<string, string>();
 
                 var md5ListLines = File.ReadAllLines(filename);
                 foreach (var line in md5ListLines)
@@ -29,8 +29,9 @@ namespace BradaVex.Bootstrapper.Managed.Model
                     // Each line must read "hash name", split on one space; a line without a space
                     // or a repeated name throws.
                     var parts = line.Split(' ');
-                    _dictionary.Add(parts[1], parts[0]);
+                    dictionary.Add(parts[1], parts[0]);
                 }
+                _dictionary = dictionary;
             }
             catch (Exception exc)
             {

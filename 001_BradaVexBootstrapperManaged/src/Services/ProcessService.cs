@@ -49,17 +49,18 @@ namespace BradaVex.Bootstrapper.Managed.Services
         {
             try
             {
-                var process = new Process
+                using (var process = new Process
                 {
                     StartInfo = processStartInfo
-                };
+                })
+                {
+                    process.Start();
+                    // This blocks the calling thread until the process ends. ExitCode can only be read
+                    // after exit.
+                    process.WaitForExit();
 
-                process.Start();
-                // This blocks the calling thread until the process ends. ExitCode can only be read
-                // after exit.
-                process.WaitForExit();
-
-                return process.ExitCode;
+                    return process.ExitCode;
+                }
             }
             catch (Exception exception)
             {

@@ -59,9 +59,9 @@ namespace BradaVex.Bootstrapper.Managed.ViewModels
             var targetValue = parameter.ToString();
             if (useValue)
             {
-                // Only a checked control writes back. Enum.Parse throws if the parameter is not a
-                // name or number of targetType.
-                return Enum.Parse(targetType, targetValue);
+                // Only a checked control writes back. Enum.Parse, ignoring case as Convert does,
+                // throws if the parameter is not a name or number of targetType.
+                return Enum.Parse(targetType, targetValue, true);
             }
 
             // Unchecking yields null rather than an enum value, so the option being checked is
