@@ -45,7 +45,7 @@ namespace BradaVex.Bootstrapper.Managed
         private const string RegKDiffExtension64Key = @"SOFTWARE\KDiff3\diff-ext";
         private const string RegKDiffExtension64InstallDir = @"InstallDir";
         private const string RegKb3107629InstalledKeyTemplate = @"SOFTWARE\{0}Microsoft\Windows\CurrentVersion\Uninstall\{{8ba05491-8509-41b3-8e4b-3b732a6042af}}";
-        private const string RegKDiffInstalledValue = "Installed";
+        private const string RegKb3107629InstalledValue = "Installed";
         private const string SfdxInstallKey = @"SOFTWARE\sfdx";
         private const string SalesforceMigrationToolDir = "Ant";        
         private const string Sfdx32InstallFile = "sfdx-windows-386.exe";
@@ -53,7 +53,7 @@ namespace BradaVex.Bootstrapper.Managed
         private const string KDiffExecutable = "kdiff3.exe";
         private const string KDiffFileName = "KDiff3-32bit-Setup_0.9.98-3.exe";
         private const string Kb3107629FileName = "VS12-KB3107629.exe";
-        private const string Kb3107629FIleParameters = "/quiet /log Kb3107629.txt";
+        private const string Kb3107629FileParameters = "/quiet /log Kb3107629.txt";
         private const string ErrMsgSalesforceMigrationTool = "Salesforce Migration Tools installation failed.";
         private const string AntHomeEnvironmentVariable = "ANT_HOME";
         private const string PathEnvironmentVariable = "PATH";
@@ -70,14 +70,14 @@ namespace BradaVex.Bootstrapper.Managed
         public const string ReinstallParams = "REINSTALL=ALL REINSTALLMODE=vamus";
 
         public const string BootstrapperGuid = "{24C06D05-8A82-4BA0-9892-F1CC931D3FD9}";
-        private const string InstallerMsiPackagecode = "{485ED77B-90A5-472A-A2C5-2DDF68554114}";
+        private const string InstallerMsiPackageCode = "{485ED77B-90A5-472A-A2C5-2DDF68554114}";
         public const string ProductUpgradeCode = "{2DC3E895-FDCD-4BF7-9FBA-45FE50FAEF06}";
 
         public const string SettingsCompanyName = "The BradaVex";
         public const string SettingsProductName = "The BradaVex";
 
         // Global mutex name must be the same as the one used in MSI setup.
-        public const string GlolabMutexName = "Global\\TheBradaVexRunning";
+        public const string GlobalMutexName = "Global\\TheBradaVexRunning";
 
         private readonly Guid _installerAuthenticationToken = new Guid("00000000-0000-0000-0000-000000000000");
         private const long RequiredDiskSpace = 1610612736;
@@ -92,7 +92,7 @@ namespace BradaVex.Bootstrapper.Managed
             _md5Checker = md5Checker;
             _stopper = new ManualResetEvent(true);
             _cancelled = false;
-            _cancellLock = new object();
+            _cancelLock = new object();
 
             RebootRequired = false;
             IsInitialized = false;
@@ -121,7 +121,7 @@ namespace BradaVex.Bootstrapper.Managed
         public string InstalledPackageCode { get; private set; }
         public string InstalledMsiFilePath { get; private set; }
         public string InstalledLocation { get; private set; }
-        public bool RequireToScheduleSelfdeleting { get; private set; }
+        public bool RequireToScheduleSelfDeleting { get; private set; }
         public bool RebootRequired { get; private set; }
 
         public void Initialize()
@@ -146,16 +146,16 @@ namespace BradaVex.Bootstrapper.Managed
             {
                 try
                 {
-                    var products = ProductInstallation.GetRelatedProducts(ProductUpgradeCode).First();
+                    var product = ProductInstallation.GetRelatedProducts(ProductUpgradeCode).First();
                     IsInstalled = true;
-                    ProductCode = products.ProductCode;
-                    InstalledPackageCode = products.AdvertisedPackageCode;
-                    InstalledMsiFilePath = products.InstallSource;
-                    ProductName = products.ProductName;
-                    ProductVersion = products.ProductVersion.ToString();
+                    ProductCode = product.ProductCode;
+                    InstalledPackageCode = product.AdvertisedPackageCode;
+                    InstalledMsiFilePath = product.InstallSource;
+                    ProductName = product.ProductName;
+                    ProductVersion = product.ProductVersion.ToString();
                     try
                     {
-                        InstalledLocation = products.InstallLocation;
+                        InstalledLocation = product.InstallLocation;
                     }
                     catch
                     {
@@ -179,7 +179,7 @@ namespace BradaVex.Bootstrapper.Managed
             }
 
 
-            RequireToScheduleSelfdeleting = false;
+            RequireToScheduleSelfDeleting = false;
 
 
             IsInitialized = true;
@@ -265,9 +265,9 @@ namespace BradaVex.Bootstrapper.Managed
         {
             if (!IsInitialized)
             {
-                const string errMsg2 = "Install manager was not initialized properly.";
-                Logger.LogErrorFormat(errMsg2);
-                throw new Exception(errMsg2);
+                const string errMsg = "Install manager was not initialized properly.";
+                Logger.LogErrorFormat(errMsg);
+                throw new Exception(errMsg);
             }
 
             var key = Is64BitProcess() ? RegIsoShellKey64 : RegIsoShellKey32;
@@ -367,9 +367,9 @@ namespace BradaVex.Bootstrapper.Managed
         {
             if (!IsInitialized)
             {
-                var errMsg2 = "Install manager was not initialized properly.";
-                Logger.LogErrorFormat(errMsg2);
-                throw new Exception(errMsg2);
+                var errMsg = "Install manager was not initialized properly.";
+                Logger.LogErrorFormat(errMsg);
+                throw new Exception(errMsg);
             }
 
             Logger.LogInfoFormat(ProductCode == null ? "ProductCode == null" : "ProductCode != null");
@@ -404,9 +404,9 @@ namespace BradaVex.Bootstrapper.Managed
             }
             else
             {
-                const string errMsg2 = "Can't install bootstrapper when product is not installed.";
-                Logger.LogErrorFormat(errMsg2);
-                throw new Exception(errMsg2);
+                const string errMsg = "Can't install bootstrapper when product is not installed.";
+                Logger.LogErrorFormat(errMsg);
+                throw new Exception(errMsg);
             }
 
         }
@@ -415,9 +415,9 @@ namespace BradaVex.Bootstrapper.Managed
         {
             if (!IsInitialized)
             {
-                var errMsg2 = "Install manager was not initialized properly.";
-                Logger.LogErrorFormat(errMsg2);
-                throw new Exception(errMsg2);
+                var errMsg = "Install manager was not initialized properly.";
+                Logger.LogErrorFormat(errMsg);
+                throw new Exception(errMsg);
             }
 
             if (!string.IsNullOrEmpty(ProductCode))
@@ -458,7 +458,7 @@ namespace BradaVex.Bootstrapper.Managed
                         }
                     }
 
-                    RequireToScheduleSelfdeleting = true;
+                    RequireToScheduleSelfDeleting = true;
                 }
                 else if (Directory.Exists(CacheDir))
                 {
@@ -600,16 +600,16 @@ namespace BradaVex.Bootstrapper.Managed
             {
                 if (!IsInitialized)
                 {
-                    var errMsg2 = "Install manager was not initialized properly.";
-                    Logger.LogErrorFormat(errMsg2);
-                    throw new Exception(errMsg2);
+                    var errMsg = "Install manager was not initialized properly.";
+                    Logger.LogErrorFormat(errMsg);
+                    throw new Exception(errMsg);
                 }
 
                 if (!IsInstalled)
                 {
-                    const string errMsg3 = "Product is not installed.";
-                    Logger.LogErrorFormat(errMsg3);
-                    throw new Exception(errMsg3);
+                    const string errMsg = "Product is not installed.";
+                    Logger.LogErrorFormat(errMsg);
+                    throw new Exception(errMsg);
                 }
 
                 RebootRequired = false;
@@ -653,16 +653,16 @@ namespace BradaVex.Bootstrapper.Managed
                 Model.IsCancelDisabled = true;
                 if (!IsInitialized)
                 {
-                    var errMsg2 = "Install manager was not initialized properly.";
-                    Logger.LogErrorFormat(errMsg2);
-                    throw new Exception(errMsg2);
+                    var errMsg = "Install manager was not initialized properly.";
+                    Logger.LogErrorFormat(errMsg);
+                    throw new Exception(errMsg);
                 }
 
                 if (!IsInstalled && !IsBootstrapperInstalled())
                 {
-                    const string errMsg3 = "Product is not installed.";
-                    Logger.LogErrorFormat(errMsg3);
-                    throw new Exception(errMsg3);
+                    const string errMsg = "Product is not installed.";
+                    Logger.LogErrorFormat(errMsg);
+                    throw new Exception(errMsg);
                 }
 
                 RebootRequired = false;
@@ -775,21 +775,21 @@ namespace BradaVex.Bootstrapper.Managed
         {
             try
             {
-                const string errMsg3 = "Product is already installed.";
-                const string errMsg4 = "Msi file is not found";
+                const string alreadyInstalledErrMsg = "Product is already installed.";
+                const string msiNotFoundErrMsg = "Msi file is not found";
                 if (!IsInitialized)
                 {
-                    var errMsg2 = "Install manager was not initialized properly.";
-                    Logger.LogErrorFormat(errMsg2);
-                    throw new Exception(errMsg2);
+                    var errMsg = "Install manager was not initialized properly.";
+                    Logger.LogErrorFormat(errMsg);
+                    throw new Exception(errMsg);
                 }
 
 
 
                 if (IsInstalled)
                 {
-                    Logger.LogErrorFormat(errMsg3);
-                    throw new Exception(errMsg3);
+                    Logger.LogErrorFormat(alreadyInstalledErrMsg);
+                    throw new Exception(alreadyInstalledErrMsg);
                 }
 
                 RebootRequired = false;
@@ -808,7 +808,7 @@ namespace BradaVex.Bootstrapper.Managed
 
                 if (!File.Exists(MsiFilePath))
                 {
-                    Logger.LogErrorFormat(errMsg4);
+                    Logger.LogErrorFormat(msiNotFoundErrMsg);
                     throw new FileNotFoundException("", MsiFileName);
                 }
 
@@ -864,18 +864,18 @@ namespace BradaVex.Bootstrapper.Managed
 
                 if (!IsKb3107629Installed())
                 {
-                    var remoteKb3107629FilePath = Path.Combine(ModuleDir, Kb3107629FileName);
+                    var localKb3107629FilePath = Path.Combine(ModuleDir, Kb3107629FileName);
 
                     Logger.LogInfoFormat("Kb3107629 is not installed");
-                    if (!File.Exists(remoteKb3107629FilePath) ||
-                        _md5Checker.IsFileCorrupted(remoteKb3107629FilePath))
+                    if (!File.Exists(localKb3107629FilePath) ||
+                        _md5Checker.IsFileCorrupted(localKb3107629FilePath))
                     {
-                        File.Delete(remoteKb3107629FilePath);
+                        File.Delete(localKb3107629FilePath);
 
-                        var localKb3107629FilePath = Path.Combine(InstallComponentsUrl, Kb3107629FileName);
-                        await DownloadFile(localKb3107629FilePath, remoteKb3107629FilePath, Kb3107629FileName);
+                        var remoteKb3107629FilePath = Path.Combine(InstallComponentsUrl, Kb3107629FileName);
+                        await DownloadFile(remoteKb3107629FilePath, localKb3107629FilePath, Kb3107629FileName);
 
-                        if (_md5Checker.IsFileCorrupted(remoteKb3107629FilePath))
+                        if (_md5Checker.IsFileCorrupted(localKb3107629FilePath))
                         {
                             throw new InvalidMd5FileException(Kb3107629FileName);
                         }
@@ -894,7 +894,7 @@ namespace BradaVex.Bootstrapper.Managed
                     Model.IsCancelDisabled = true;
                     try
                     {
-                        InstallKb3107629(remoteKb3107629FilePath);
+                        InstallKb3107629(localKb3107629FilePath);
                     }
                     catch (FileNotFoundException ex)
                     {
@@ -1120,14 +1120,14 @@ namespace BradaVex.Bootstrapper.Managed
 
         private async Task InstallSfdx()
         {
-           var remoteSfdxInstallFilePath = Is64BitProcess() ? Sfdx64InstallFile : Sfdx32InstallFile;
-           var remoteUrl = Path.Combine(InstallComponentsUrl, remoteSfdxInstallFilePath);
-           var localFile = Path.Combine(ModuleDir, remoteSfdxInstallFilePath);
-           Logger.LogInfoFormat("installing {0}", remoteSfdxInstallFilePath);
+           var sfdxInstallFileName = Is64BitProcess() ? Sfdx64InstallFile : Sfdx32InstallFile;
+           var remoteUrl = Path.Combine(InstallComponentsUrl, sfdxInstallFileName);
+           var localFile = Path.Combine(ModuleDir, sfdxInstallFileName);
+           Logger.LogInfoFormat("installing {0}", sfdxInstallFileName);
            try
            {
                Model.IsCancelDisabled = true;
-               await DownloadComponent(remoteUrl, localFile, remoteSfdxInstallFilePath);
+               await DownloadComponent(remoteUrl, localFile, sfdxInstallFileName);
                _processService.RunProcess(localFile);               
            }
            finally {
@@ -1343,7 +1343,7 @@ namespace BradaVex.Bootstrapper.Managed
 
             var client = new AutoUpdaterServiceClient(binding, endpointAddress);           
             
-            var updateInfo = await client.GetLatestUpdateAsync(_installerAuthenticationToken, InstallerMsiPackagecode, ProductVersionType.Release.ToString());
+            var updateInfo = await client.GetLatestUpdateAsync(_installerAuthenticationToken, InstallerMsiPackageCode, ProductVersionType.Release.ToString());
 
             await DownloadFile(updateInfo.UpdateFileLink, MsiFilePath, MsiFileName);
 
@@ -1675,7 +1675,7 @@ namespace BradaVex.Bootstrapper.Managed
             Mutex mutex = null;
             try
             {
-                return Mutex.TryOpenExisting(GlolabMutexName, out mutex);
+                return Mutex.TryOpenExisting(GlobalMutexName, out mutex);
             }
             finally
             {
@@ -1700,7 +1700,7 @@ namespace BradaVex.Bootstrapper.Managed
 
         public void Cancel()
         {
-            lock (_cancellLock)
+            lock (_cancelLock)
             {
                 _cancelled = true;
             }
@@ -1715,7 +1715,7 @@ namespace BradaVex.Bootstrapper.Managed
         public bool IsCancelled()
         {
             _stopper.WaitOne();
-            lock (_cancellLock)
+            lock (_cancelLock)
             {
                 return _cancelled;
             }
@@ -1724,7 +1724,7 @@ namespace BradaVex.Bootstrapper.Managed
         public void ThrowIfCancelled()
         {
             _stopper.WaitOne();
-            lock (_cancellLock)
+            lock (_cancelLock)
             {
                 if (_cancelled)
                 {
@@ -1756,9 +1756,9 @@ namespace BradaVex.Bootstrapper.Managed
         {
             try
             {
-                using (RegistryKey usersRootKey = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry64))
+                using (RegistryKey machineRootKey = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry64))
                 {
-                    using (RegistryKey regKey = usersRootKey.OpenSubKey(RegKDiffExtension64Key))
+                    using (RegistryKey regKey = machineRootKey.OpenSubKey(RegKDiffExtension64Key))
                     {
                         if (regKey != null)
                         {
@@ -1786,8 +1786,8 @@ namespace BradaVex.Bootstrapper.Managed
                 {
                     if (regKey != null)
                     {
-                        var installdir = regKey.GetValue(RegUninstallPathValue);
-                        if (installdir != null && File.Exists(Path.Combine(Path.GetDirectoryName(installdir.ToString()), KDiffExecutable)))
+                        var uninstallString = regKey.GetValue(RegUninstallPathValue);
+                        if (uninstallString != null && File.Exists(Path.Combine(Path.GetDirectoryName(uninstallString.ToString()), KDiffExecutable)))
                         {
                             return true;
                         }
@@ -1935,7 +1935,7 @@ namespace BradaVex.Bootstrapper.Managed
                 RedirectStandardOutput = true,
                 WindowStyle = ProcessWindowStyle.Hidden,
                 UseShellExecute = false,
-                Arguments = Kb3107629FIleParameters,
+                Arguments = Kb3107629FileParameters,
                 WorkingDirectory = Path.GetDirectoryName(kb3107629FilePath),
                 CreateNoWindow = true
             };
@@ -1976,7 +1976,7 @@ namespace BradaVex.Bootstrapper.Managed
                         return false;
                     }
 
-                    var installed = regKey.GetValue(RegKDiffInstalledValue);
+                    var installed = regKey.GetValue(RegKb3107629InstalledValue);
                     if (installed != null)
                     {
                         if ((int)installed > 0)
@@ -1985,12 +1985,12 @@ namespace BradaVex.Bootstrapper.Managed
                         }
                     }
 
-                    var installdir = regKey.GetValue(RegUninstallPathValue);
-                    if (installdir != null)
+                    var uninstallString = regKey.GetValue(RegUninstallPathValue);
+                    if (uninstallString != null)
                     {
-                        var fileSriting = installdir.ToString();
+                        var uninstallFilePath = uninstallString.ToString();
 
-                        if (File.Exists(Path.Combine(Path.GetDirectoryName(fileSriting),Path.GetFileName(fileSriting))))
+                        if (File.Exists(Path.Combine(Path.GetDirectoryName(uninstallFilePath),Path.GetFileName(uninstallFilePath))))
                         {
                             return true;
                         }
@@ -2015,7 +2015,7 @@ namespace BradaVex.Bootstrapper.Managed
             try
             {
                 _downloadDescription = downloadDescription;
-                _overalAction = "Downloading prerequisites";
+                _overallAction = "Downloading prerequisites";
                 using (var client = new WebClient())
                 {
                     client.DownloadProgressChanged += ProgressChanged;
@@ -2033,7 +2033,7 @@ namespace BradaVex.Bootstrapper.Managed
         {
             Model.Status = new ProcessStatus
             {
-                OverallAction = _overalAction,
+                OverallAction = _overallAction,
                 OverallProgress = progressPercentageShift,
                 ComponentAction = string.Format("Downloading {0}", _downloadDescription),
                 ComponentProgress = e.ProgressPercentage,
@@ -2056,8 +2056,8 @@ namespace BradaVex.Bootstrapper.Managed
         private InstallationException _installationException;
         private ManualResetEvent _stopper;
         private bool _cancelled;
-        private object _cancellLock;
-        private string _overalAction;
+        private object _cancelLock;
+        private string _overallAction;
         private string _downloadDescription;
         private string _salesforceMigrationToolInstallationPath;
     }

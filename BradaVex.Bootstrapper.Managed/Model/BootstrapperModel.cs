@@ -88,7 +88,7 @@ namespace BradaVex.Bootstrapper.Managed.Model
             }
         }
 
-        public bool IsUninstallActionVaid { get { return this.UninstallAction != UninstallActionEnum.None; } }
+        public bool IsUninstallActionValid { get { return this.UninstallAction != UninstallActionEnum.None; } }
 
         public bool IsRestartActionValid { get { return this.RestartAction != RestartActionEnum.None; } }
 
@@ -238,7 +238,7 @@ namespace BradaVex.Bootstrapper.Managed.Model
 
         public bool InstallSfdx { get; set; }
 
-        public bool RequireToScheduleSelfDeleting => this.installManager.RequireToScheduleSelfdeleting;
+        public bool RequireToScheduleSelfDeleting => this.installManager.RequireToScheduleSelfDeleting;
 
         public bool IsRetryAllowed { get; set; }
 

@@ -63,14 +63,14 @@ namespace BradaVex.Bootstrapper.Managed.Model
             }
         }
 
-        private string ByteArrayToString(byte[] bites)
+        private string ByteArrayToString(byte[] bytes)
         {
-            var sb = new StringBuilder(bites.Length * 2);
+            var sb = new StringBuilder(bytes.Length * 2);
 
-            foreach (var bite in bites)
+            foreach (var b in bytes)
             {
                 // Lowercase hex, two digits per byte: 0x0A gives "0a".
-                sb.AppendFormat("{0:x2}", bite);
+                sb.AppendFormat("{0:x2}", b);
             }
 
             return sb.ToString();

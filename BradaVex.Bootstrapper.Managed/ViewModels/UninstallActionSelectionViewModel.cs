@@ -41,7 +41,7 @@ namespace BradaVex.Bootstrapper.Managed.ViewModels
                     // CanProceed is rechecked against the model on every change. Because the
                     // enum's numeric value becomes the page step, renumbering UninstallActionEnum
                     // changes which page follows.
-                    CanProceed = model.IsUninstallActionVaid;
+                    CanProceed = model.IsUninstallActionValid;
 
                     // map the enum values so the next page is to either confirm all or select components to uninstall
                     NextPageIncrement = (int)model.UninstallAction;
