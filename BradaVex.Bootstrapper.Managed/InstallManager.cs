@@ -79,7 +79,7 @@ namespace BradaVex.Bootstrapper.Managed
         // Global mutex name must be the same as the one used in MSI setup.
         public const string GlobalMutexName = "Global\\TheBradaVexRunning";
 
-        private readonly Guid _installerAuthenticationToken = new Guid("00000000-0000-0000-0000-000000000000");
+        private readonly Guid _installerAuthenticationToken = Guid.Empty;
         private const long RequiredDiskSpace = 1610612736;
 
         private readonly ProcessService _processService;
@@ -173,7 +173,7 @@ namespace BradaVex.Bootstrapper.Managed
                         Logger.LogErrorFormat("Setup can't proceed with uninstall process because {0} is not installed on your machine.", ProductName);
 
                         throw new InstallationException(string.Format(Properties.Resources.ErrMsgNotInstalled, ProductName),
-                                                        31);
+                                                        (int)ExitCodes.ERROR_GEN_FAILURE);
                     }
                 }
             }
@@ -749,7 +749,7 @@ namespace BradaVex.Bootstrapper.Managed
             if (installerException != null)
             {
                 Model.ExitCode = installerException.ErrorCode;
-                if (installerException.ErrorCode == 1618) // ERROR_INSTALL_ALREADY_RUNNING
+                if (installerException.ErrorCode == (int)ExitCodes.ERROR_INSTALL_ALREADY_RUNNING)
                 {
                     Model.ErrorMessage = string.Format(Properties.Resources.ErrMsgMsiOtherInstallationInProgress,
                         ProductName);
@@ -999,14 +999,14 @@ namespace BradaVex.Bootstrapper.Managed
             {
                 Model.InstallationSucceeded = false;
                 Model.ErrorMessage = string.Format(Properties.Resources.ErrMsgFileNotFound, ProductName, ex.FileName);
-                Model.ExitCode = 2;
+                Model.ExitCode = (int)ExitCodes.ERROR_FILE_NOT_FOUND;
                 Logger.LogErrorFormat("{0} Setup could not find installation file '{1}'", ProductName, ex.FileName);
             }
             catch (InstallerException ex)
             {
                 Model.InstallationSucceeded = false;
                 Model.ExitCode = ex.ErrorCode;
-                if (ex.ErrorCode == 1618) // ERROR_INSTALL_ALREADY_RUNNING
+                if (ex.ErrorCode == (int)ExitCodes.ERROR_INSTALL_ALREADY_RUNNING)
                 {
                     Model.IsRetryAllowed = true;
                     Model.ErrorMessage = string.Format(Properties.Resources.ErrMsgMsiOtherInstallationInProgress,
@@ -1027,7 +1027,7 @@ namespace BradaVex.Bootstrapper.Managed
                 {
                     case ErrCodeISOShellBlocked:
                         // Could be block by other msi instalations
-                        if (IsMsiExecFree(new TimeSpan()))
+                        if (IsMsiExecFree(TimeSpan.Zero))
                         {
                             if (!IsDiskSpaceEnough(Model.InstallationPath))
                             {
@@ -1077,7 +1077,7 @@ namespace BradaVex.Bootstrapper.Managed
             {
                 Model.InstallationSucceeded = false;
                 Model.ErrorMessage = string.Format(Properties.Resources.ErrMsgUserCancelled, ProductName);
-                Model.ExitCode = 1602;
+                Model.ExitCode = (int)ExitCodes.ERROR_INSTALL_USEREXIT;
             }
             catch (InstallationException ex)
             {
@@ -1201,9 +1201,7 @@ namespace BradaVex.Bootstrapper.Managed
 
                 ThrowIfCancelled();
                 Installer.SetInternalUI(InstallUIOptions.Silent);
-                ExternalUIRecordHandler handler = MsiExternalUIHandler;
-                
-                Installer.SetExternalUI(handler,                 
+                Installer.SetExternalUI(MsiExternalUIHandler,                 
                     InstallLogModes.FatalExit |
                     InstallLogModes.Error |
                     InstallLogModes.Warning |
@@ -1370,9 +1368,7 @@ namespace BradaVex.Bootstrapper.Managed
 
                 ThrowIfCancelled();
                 Installer.SetInternalUI(InstallUIOptions.Silent);
-                ExternalUIRecordHandler handler = MsiExternalUIHandler;
-
-                Installer.SetExternalUI(handler,
+                Installer.SetExternalUI(MsiExternalUIHandler,
                     InstallLogModes.FatalExit |
                     InstallLogModes.Error |
                     InstallLogModes.Warning |
@@ -1851,7 +1847,7 @@ namespace BradaVex.Bootstrapper.Managed
             };
             int returnCode = _processService.RunProcess(psi);
 
-            if (returnCode == 0)
+            if (returnCode == ErrCodeSuccess)
             {
                 return true;
             }
@@ -1864,8 +1860,8 @@ namespace BradaVex.Bootstrapper.Managed
             var returnCode = _processService.RunProcess(KDiffFilePath);
             switch (returnCode)
             {
-                case 0:                
-                case 3010:
+                case (int)ExitCodes.ERROR_SUCCESS:                
+                case (int)ExitCodes.ERROR_SUCCESS_REBOOT_REQUIRED:
                     break;
                 default:
                     throw new KDiffInstallationException("", returnCode);
@@ -1946,8 +1942,8 @@ namespace BradaVex.Bootstrapper.Managed
             Logger.LogInfoFormat("Kb3107629 is installed. Exit Code :" + returnCode);
             switch (returnCode)
             {
-                case 0:                
-                case 3010:
+                case (int)ExitCodes.ERROR_SUCCESS:                
+                case (int)ExitCodes.ERROR_SUCCESS_REBOOT_REQUIRED:
                     break;
                 default:
                     throw new Kb3107629InstallationException("", returnCode);

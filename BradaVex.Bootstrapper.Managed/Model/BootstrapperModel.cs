@@ -52,7 +52,7 @@ namespace BradaVex.Bootstrapper.Managed.Model
             }
             catch(Exception)
             {
-                ExitCode = 31;
+                ExitCode = (int)ExitCodes.ERROR_GEN_FAILURE;
                 ErrorMessage = BradaVex.Bootstrapper.Managed.Properties.Settings.Default.ErrMsgGeneralFailure;
             }
            
@@ -183,7 +183,7 @@ namespace BradaVex.Bootstrapper.Managed.Model
             catch (NotSupportedException ne)
             {
                 this.InstallationSucceeded = false;
-                this.ExitCode = 31;
+                this.ExitCode = (int)ExitCodes.ERROR_GEN_FAILURE;
                 this.ErrorMessage = ne.Message;
                 this.IsRetryAllowed = false;
                 this.InstallationCompleted = true;
@@ -192,7 +192,7 @@ namespace BradaVex.Bootstrapper.Managed.Model
             catch
             {
                 this.InstallationSucceeded = false;
-                this.ExitCode = 31;
+                this.ExitCode = (int)ExitCodes.ERROR_GEN_FAILURE;
                 this.ErrorMessage = BradaVex.Bootstrapper.Managed.Properties.Settings.Default.ErrMsgGeneralFailure;
                 this.IsRetryAllowed = false;
                 this.InstallationCompleted = true;
